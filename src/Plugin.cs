@@ -102,7 +102,7 @@ namespace RelevantCookingSkill
             var factor = (float)_getSkillFactor.Invoke(player, new object[] { _cookingSkill });
             // Factor 1 stands for level 100. Negative factors always become 0; values above 1 are
             // kept only when PastLevel100 is on, so factor 1.5 with defaults gives multiplier
-            // 1.75.
+            // 1.5, and 1.75 with it on.
             factor = PastLevel100.Value ? Math.Max(0f, factor) : Math.Min(1f, Math.Max(0f, factor));
             // Straight line between the two settings. Defaults 0 and 0.5 with factor 0.4 give
             // bonus 0.2, so multiplier 1.2.
